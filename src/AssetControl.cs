@@ -18,7 +18,7 @@ namespace TrainzDownloaderPro
         {
             InitializeComponent();
             XPStyleFormatter.FormatForWinXP(this);
-            InitTextBoxes();
+            InitLanguage();
             this.Asset = asset;
         }
 
@@ -29,7 +29,7 @@ namespace TrainzDownloaderPro
         {
             _asset = new Asset();
             InitializeComponent();
-            InitTextBoxes();
+            InitLanguage();
         }
 
         /// <summary>

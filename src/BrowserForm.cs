@@ -699,13 +699,34 @@ namespace TrainzDownloaderPro
 
 		private void ProcessChosenAssetLink(Asset theAsset,bool onlyInCache)
 		{
-			if( theAsset != null)
+			if( theAsset == null)
 			{
 				UpdateCurrentAsset(theAsset);
 			}
 			else if (! onlyInCache )
 			{
-				_parserHelper.GetAssetDetails(theAsset);
+				// Details are only requested for assets that do not yet have an FTP location. They
+				// come before the picture, because they hold the link to it.
+				if(theAsset.FTPLocation == null)
+				{	
+					_parserHelper.GetAssetDetails(theAsset);
+				}
+				FetchImageThread fit;
+				Thread t;
+				if(theAsset.Image == null)
+				{
+					fit = new FetchImageThread(theAsset);
+					fit.Completed +=new FetchImageThread.CompletedHandler(this.FetchImage_Completed);
+					// The picture is fetched on a background thread so the UI is not blocked.
+					// IsBackground lets the process exit while a fetch is still running.
+					t = new Thread(new ThreadStart(fit.StartFetchPicture));
+					t.IsBackground = true;
+					t.Start();
+				}
+				ProcessNewAsset(theAsset);
+
+				//now we know that there is an asset so we update
+				UpdateCurrentAsset(theAsset);
 			}
 			else
 			{
@@ -992,30 +1013,9 @@ namespace TrainzDownloaderPro
 			GetPackButton.Enabled = false;	
 			AddToQueueButton.Enabled = false;
 			Asset theAsset = (Asset)this._assetListBox.SelectedItem;
-			if(theAsset != null)
-			{
-				FetchImageThread fit;
-				Thread t;
-				if(theAsset.Image == null)
-				{
-					fit = new FetchImageThread(theAsset);
-					fit.Completed +=new FetchImageThread.CompletedHandler(this.FetchImage_Completed);
-					// The picture is fetched on a background thread so the UI is not blocked.
-					// IsBackground lets the process exit while a fetch is still running.
-					t = new Thread(new ThreadStart(fit.StartFetchPicture));
-					t.IsBackground = true;
-					t.Start();
-				}
-				// Details are only requested for assets that do not yet have an FTP location.
-				if(theAsset.FTPLocation == null)
-				{	
-					_parserHelper.GetAssetDetails(theAsset);
-				}
-				ProcessNewAsset(theAsset);
-
-				//now we know that there is an asset so we update
-				UpdateCurrentAsset(theAsset);
-			}
+			// With "Double Click" chosen in Settings a selection only shows what is known of the
+			// asset, and the double click fetches its details.
+			ProcessChosenAssetLink(theAsset, Settings.getInstance().DoubleClick);
 		}
 
 		private void browserToolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)

@@ -169,9 +169,9 @@ namespace TrainzDownloaderPro
 			string[] files = Directory.GetFiles(Application.StartupPath, "*"+LANGUAGE_EXTENSION);
 			foreach(string file in files)
 			{
-				// Names are cut between the last backslash and the extension, e.g.
+				// Names are cut between the last directory separator and the extension, e.g.
 				// "C:\App\Dutch.lng" gives "Dutch".
-				int pos = ParserHelper.SearchStringBackward(file,'\\',file.Length-1);
+				int pos = ParserHelper.SearchStringBackward(file,Path.DirectorySeparatorChar,file.Length-1);
 				if(pos > -1)
 				{
 					string languageName = file.Substring(pos+1, (file.Length-LANGUAGE_EXTENSION.Length-pos-1));

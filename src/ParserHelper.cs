@@ -205,10 +205,9 @@ namespace TrainzDownloaderPro
 				// With no table found the whole page is parsed as a single asset.
 				htmlChunks.Add(html);
 			}
-			else
+			else if(truncPos > -1)
 			{
-				// truncPos is -1 when the loop ended because no further table start exists, so
-				// Substring throws here.
+				// The last table has no separator line, so its chunk runs to the end of the page.
 				htmlChunks.Add(html.Substring(truncPos));
 			}
 

@@ -508,7 +508,8 @@ namespace TrainzDownloaderPro
 		/// </summary>
 		private void CancelCurrentDownload()
 		{
-			_downloadThread.Abort();
+			if(_downloadThread != null)
+				_downloadThread.Abort();
 			fileProgressBar.Value = 0;
 			InitFtpClientThread();
 		}
@@ -544,9 +545,9 @@ namespace TrainzDownloaderPro
 				Asset anAsset;
 				bool alreadyIn;
 
-				foreach (DependencyAsset da in assets)
+				foreach (object da in assets)
 				{
-					anAsset = da.Asset;
+					anAsset = da is DependencyAsset ? ((DependencyAsset)da).Asset : (Asset)da;
 					alreadyIn = true;
 
 					foreach(Asset q in _queue)

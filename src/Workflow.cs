@@ -12,10 +12,6 @@ namespace TrainzDownloaderPro
 		[STAThread]
 		static void Main() 
 		{
-			// Repeats what the STAThread attribute already sets. The built-in browser and the
-			// folder dialogs need a single-threaded apartment.
-			Thread.CurrentThread.ApartmentState = ApartmentState.STA;
-			
 			// The constructor creates and initialises the queue first, because the browser form
 			// takes it as a constructor argument.
 			Workflow workflow = new Workflow();			

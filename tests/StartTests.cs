@@ -1,0 +1,26 @@
+using System.Collections;
+using System.Windows.Forms;
+using Xunit;
+
+namespace TrainzDownloaderPro.Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void TheMainWindowListsTheHomePageAssets()
+		{
+			Ui.Run(delegate
+			{
+				Ui.Fresh(true);
+				BrowserForm form = Ui.StartProgram();
+				ListBox list = Ui.Field<ListBox>(form, "_assetListBox");
+				ArrayList names = new ArrayList();
+				foreach(Asset a in list.Items)
+					names.Add(a.Name);
+				Assert.Equal(new object[] { "Country Station", "Station Platform", "Platform Lamp", "Park Bench", "Grass Texture", "Whistle Sound", "Horn Sound", "Goods Wagon" }, names.ToArray());
+				Assert.Equal("http://www.auran.com/TRS2004/DLS_downloadasset.php?DownloadID=34959", ((Asset)list.Items[0]).LinkToDLS);
+				Assert.Equal(Settings.DOWNLOADSTATION_HOME, Ui.Field<TextBox>(form, "txtAddress").Text);
+			});
+		}
+	}
+}

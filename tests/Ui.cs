@@ -1,0 +1,204 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TrainzDownloaderPro.Tests
+{
+	/// <summary>
+	/// Runs each test body on one UI thread with a message loop, as Workflow.Main runs the program,
+	/// answers the dialogs the program opens, and gives each test fresh files beside the exe.
+	/// </summary>
+	static class Ui
+	{
+		public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
+		public static readonly string GameFolder = Path.Combine(Root, "stubs", "game");
+		public static readonly string Downloads = Path.Combine(Path.GetTempPath(), "tdp-tests-downloads");
+
+		static Control _marshal;
+		static readonly ArrayList _errors = new ArrayList();
+		static readonly ArrayList _answers = new ArrayList();
+
+		public static void Run(Action body)
+		{
+			if(_marshal == null)
+				StartUiThread();
+			Exception error = null;
+			ManualResetEvent done = new ManualResetEvent(false);
+			_marshal.BeginInvoke((MethodInvoker)delegate
+			{
+				try
+				{
+					_errors.Clear();
+					_answers.Clear();
+					body();
+					if(_errors.Count > 0)
+						error = (Exception)_errors[0];
+				}
+				catch(Exception e)
+				{
+					error = e;
+				}
+				finally
+				{
+					foreach(Form f in new ArrayList(Application.OpenForms))
+						f.Close();
+					done.Set();
+				}
+			});
+			if(!done.WaitOne(TimeSpan.FromSeconds(90)))
+				throw new TimeoutException("The test did not finish on the UI thread.");
+			if(error != null)
+				ExceptionDispatchInfo.Capture(error).Throw();
+		}
+
+		static void StartUiThread()
+		{
+			ManualResetEvent ready = new ManualResetEvent(false);
+			Thread thread = new Thread(delegate ()
+			{
+				Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { _errors.Add(e.Exception); };
+				_marshal = new Control();
+				IntPtr handle = _marshal.Handle;
+				System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer();
+				answerer.Interval = 50;
+				answerer.Tick += delegate { Answer(); };
+				answerer.Start();
+				ready.Set();
+				Application.Run();
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.IsBackground = true;
+			thread.Start();
+			ready.WaitOne();
+		}
+
+		/// <summary>Pumps messages until the condition holds.</summary>
+		public static void WaitFor(Func<bool> condition, int seconds = 20)
+		{
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			while(!condition())
+			{
+				if(DateTime.Now > end)
+					throw new TimeoutException("Waited in vain.");
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+		}
+
+		/// <summary>Pumps messages for a while, for what must not happen.</summary>
+		public static void Pump(int milliseconds)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+			while(DateTime.Now < end)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+		}
+
+		/// <summary>Acts on the next shown form whose type name is given, once.</summary>
+		public static void WhenShown(string typeName, Action<Form> act)
+		{
+			_answers.Add(new object[] { typeName, act });
+		}
+
+		/// <summary>Answers the next message box with the button of that text and keeps its text.</summary>
+		public static void AnswerMessage(string button, ArrayList texts)
+		{
+			WhenShown("MessageBoxForm", delegate (Form box)
+			{
+				texts.Add(Field<string>(box, "msgbox_text"));
+				foreach(Button b in Field<Button[]>(box, "buttons"))
+					if(b != null && b.Text == button)
+						b.PerformClick();
+			});
+		}
+
+		static void Answer()
+		{
+			if(_answers.Count == 0)
+				return;
+			object[] answer = (object[])_answers[0];
+			foreach(Form f in new ArrayList(Application.OpenForms))
+			{
+				if(f.Visible && f.IsHandleCreated && f.GetType().Name == (string)answer[0])
+				{
+					_answers.RemoveAt(0);
+					((Action<Form>)answer[1])(f);
+					return;
+				}
+			}
+		}
+
+		public static bool Answered
+		{
+			get { return _answers.Count == 0; }
+		}
+
+		public static T Field<T>(object owner, string name)
+		{
+			for(Type t = owner.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+				if(f != null)
+					return (T)f.GetValue(owner);
+			}
+			throw new MissingFieldException(owner.GetType().Name, name);
+		}
+
+		public static object Call(object owner, string method, params object[] args)
+		{
+			return owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
+		}
+
+		public static void ClickButton(Form form, string field)
+		{
+			Field<Button>(form, field).PerformClick();
+		}
+
+		/// <summary>
+		/// Removes the program's saved files beside the exe and its loaded singletons, as before a
+		/// first start, then saves settings that point at the game-folder stand-in and an empty
+		/// downloads folder; with a login, the one the site stand-in shows.
+		/// </summary>
+		public static Settings Fresh(bool withLogin)
+		{
+			foreach(string name in new string[] { "settings.bin", "queue.bin", "assetcache.bin", "ihistory.bin", "internalcontent.txt", "installed_assets.txt" })
+				File.Delete(Path.Combine(Application.StartupPath, name));
+			foreach(Type t in new Type[] { typeof(Settings), typeof(AssetCache), typeof(DependencyAvailableAssets), typeof(Language) })
+				t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			if(Directory.Exists(Downloads))
+				Directory.Delete(Downloads, true);
+			Directory.CreateDirectory(Downloads);
+			Settings settings = Settings.getInstance();
+			settings.TrainzFolder = GameFolder;
+			settings.DownloadFolder = Downloads;
+			if(withLogin)
+			{
+				settings.FPTServer = "127.0.0.1";
+				settings.FTPUser = "dlsuser";
+				settings.FTPPassword = "dlspass";
+			}
+			settings.Save();
+			return settings;
+		}
+
+		/// <summary>The main window as Workflow.Main builds it, shown, with the home page listed.</summary>
+		public static BrowserForm StartProgram()
+		{
+			Workflow workflow = new Workflow();
+			BrowserForm form = new BrowserForm(workflow.QueueControl);
+			workflow.BrowserForm = form;
+			form.Show();
+			ListBox list = Field<ListBox>(form, "_assetListBox");
+			WaitFor(delegate { return list.Items.Count > 0 && Field<bool>(form, "_finishedInitalizing"); });
+			return form;
+		}
+	}
+}
