@@ -200,5 +200,38 @@ namespace TrainzDownloaderPro.Tests
 			WaitFor(delegate { return list.Items.Count > 0 && Field<bool>(form, "_finishedInitalizing"); });
 			return form;
 		}
+
+		/// <summary>Runs an action that loads a page in the main window and waits until the window has it.</summary>
+		public static void Load(BrowserForm form, Action act)
+		{
+			int completed = 0;
+			AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEventHandler counter = delegate { completed++; };
+			form.BrowserInstance.DocumentComplete += counter;
+			act();
+			WaitFor(delegate { return completed > 0; });
+			form.BrowserInstance.DocumentComplete -= counter;
+		}
+
+		public static void Toolbar(BrowserForm form, string toolbar, string button)
+		{
+			Call(form, toolbar + "_ButtonClick", Field<ToolBar>(form, toolbar), new ToolBarButtonClickEventArgs(Field<ToolBarButton>(form, button)));
+		}
+
+		public static ArrayList Names(ListBox list)
+		{
+			ArrayList names = new ArrayList();
+			foreach(object o in list.Items)
+				names.Add(o.ToString());
+			return names;
+		}
+
+		/// <summary>Selects the one asset of that name in the main window's list, as a click does.</summary>
+		public static Asset Select(BrowserForm form, string name)
+		{
+			ListBox list = Field<ListBox>(form, "_assetListBox");
+			list.ClearSelected();
+			list.SetSelected(Names(list).IndexOf(name), true);
+			return (Asset)list.SelectedItem;
+		}
 	}
 }
