@@ -88,11 +88,15 @@ namespace TrainzDownloaderPro.Tests
 				Assert.True(Ui.Field<Button>(form, "GetPackButton").Enabled);
 				Assert.True(Ui.Field<Button>(form, "AddToQueueButton").Enabled);
 
-				Ui.Select(form, "Country Station");
+				Asset other = Ui.Select(form, "Country Station");
 				Assert.False(Ui.Field<Button>(form, "GetPackButton").Enabled);
 				Assert.Equal("kuid:45324:1003", details.Asset.Kuid);
-				Assert.Equal("Country Station", ((Asset)FileHelper.LoadAssetCache()[1]).Name);
-				Assert.Equal(asset.LinkToDLS, ((Asset)FileHelper.LoadAssetCache()[0]).LinkToDLS);
+				Ui.WaitFor(delegate { return other.Image != null; });
+				Ui.Pump(200);
+				ArrayList cached = new ArrayList();
+				foreach(Asset a in FileHelper.LoadAssetCache())
+					cached.Add(a.LinkToDLS);
+				Assert.Equal(new object[] { asset.LinkToDLS, other.LinkToDLS }, cached.ToArray());
 			});
 		}
 

@@ -157,9 +157,9 @@ namespace TrainzDownloaderPro.Tests
 			return owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
 		}
 
-		public static void ClickButton(Form form, string field)
+		public static void ClickButton(Control owner, string field)
 		{
-			Field<Button>(form, field).PerformClick();
+			Field<Button>(owner, field).PerformClick();
 		}
 
 		/// <summary>
@@ -229,9 +229,33 @@ namespace TrainzDownloaderPro.Tests
 		public static Asset Select(BrowserForm form, string name)
 		{
 			ListBox list = Field<ListBox>(form, "_assetListBox");
+			// A picture still being fetched is handed to whatever is selected when it arrives.
+			WaitFor(delegate { return list.SelectedItem == null || ((Asset)list.SelectedItem).Image != null; });
 			list.ClearSelected();
 			list.SetSelected(Names(list).IndexOf(name), true);
 			return (Asset)list.SelectedItem;
+		}
+
+		/// <summary>Selects an asset and adds it to the queue with the main window's button.</summary>
+		public static void AddToQueue(BrowserForm form, string name)
+		{
+			Select(form, name);
+			ClickButton(form, "AddToQueueButton");
+		}
+
+		public static ArrayList Queue(BrowserForm form)
+		{
+			return Field<ArrayList>(Field<QueueControl>(form, "_queueControl"), "_queue");
+		}
+
+		public static string Downloaded(string file)
+		{
+			return Path.Combine(Downloads, file);
+		}
+
+		public static string Package(string file)
+		{
+			return Path.Combine(Root, "stubs", "ftp", "trs2004", file);
 		}
 	}
 }
