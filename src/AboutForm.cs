@@ -201,6 +201,13 @@ namespace TrainzDownloaderPro
 			// browser.
 			Process process = new Process();
 			process.StartInfo.FileName = "http://www.obnelia.example/trainz"; 
+			// Mono does not hand an address to the desktop's opener itself, so there it goes to
+			// xdg-open.
+			if(Environment.OSVersion.Platform == PlatformID.Unix)
+			{
+				process.StartInfo.Arguments = process.StartInfo.FileName;
+				process.StartInfo.FileName = "xdg-open";
+			}
 			process.Start();
 		}
 	}

@@ -96,8 +96,16 @@ namespace TrainzDownloaderPro
 					if(!hasExited)
 					{
 						// Waits up to 10 seconds for the program to reach an idle message loop
-						// before sending keys.
-						dispatchProcess.WaitForInputIdle(10000);
+						// before sending keys. Under Mono it returns at once, and throws when the
+						// program has exited since HasExited was read; the loop then reads it again.
+						try
+						{
+							dispatchProcess.WaitForInputIdle(10000);
+						}
+						catch(InvalidOperationException)
+						{
+							continue;
+						}
 						// let dispatch window get in front of downloader
 						if ((dispatchProcess.Responding) && (!dispatchProcess.HasExited))
 						{

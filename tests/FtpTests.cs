@@ -11,6 +11,7 @@ namespace TrainzDownloaderPro.Tests
 	{
 		static FTPClient Client(string server, string password)
 		{
+			Ui.Fresh(true);
 			FTPLocation location = new FTPLocation();
 			location.Server = server;
 			location.User = "dlsuser";

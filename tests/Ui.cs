@@ -70,7 +70,9 @@ namespace TrainzDownloaderPro.Tests
 				answerer.Tick += delegate { Answer(); };
 				answerer.Start();
 				ready.Set();
-				Application.Run();
+				// Application.Exit, as File > Exit calls it, also ends this loop; it starts again.
+				while(true)
+					Application.Run();
 			});
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.IsBackground = true;
@@ -130,7 +132,20 @@ namespace TrainzDownloaderPro.Tests
 				if(f.Visible && f.IsHandleCreated && f.GetType().Name == (string)answer[0])
 				{
 					_answers.RemoveAt(0);
-					((Action<Form>)answer[1])(f);
+					// Posted, so the timer is free to answer a dialog that this answer opens.
+					f.BeginInvoke((MethodInvoker)delegate
+					{
+						try
+						{
+							((Action<Form>)answer[1])(f);
+						}
+						catch(Exception e)
+						{
+							// A failed check on a dialog closes it, so the test ends and reports it.
+							_errors.Add(e);
+							f.Close();
+						}
+					});
 					return;
 				}
 			}
