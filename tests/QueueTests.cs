@@ -113,15 +113,21 @@ namespace TrainzDownloaderPro.Tests
 			});
 		}
 
+		/// <summary>The program with the dependency check off and a password the FTP server refuses.</summary>
+		static BrowserForm StartWithARefusedLogin()
+		{
+			Settings settings = Ui.Fresh(true);
+			settings.CheckForDependencies = false;
+			settings.FTPPassword = "wrong";
+			return Ui.StartProgram();
+		}
+
 		[Fact]
 		public void RemoveAsksBeforeDroppingTheAssetBeingDownloadedAndRemoveAllKeepsIt()
 		{
 			Ui.Run(delegate
 			{
-				Settings settings = Ui.Fresh(true);
-				settings.CheckForDependencies = false;
-				settings.FTPPassword = "wrong";
-				BrowserForm form = Ui.StartProgram();
+				BrowserForm form = StartWithARefusedLogin();
 				QueueControl queue = Ui.Field<QueueControl>(form, "_queueControl");
 				Ui.Toolbar(form, "browserToolBar", "cmdToggleDownloadQueue");
 				Ui.AddToQueue(form, "Platform Lamp");
@@ -155,10 +161,7 @@ namespace TrainzDownloaderPro.Tests
 		{
 			Ui.Run(delegate
 			{
-				Settings settings = Ui.Fresh(true);
-				settings.CheckForDependencies = false;
-				settings.FTPPassword = "wrong";
-				BrowserForm form = Ui.StartProgram();
+				BrowserForm form = StartWithARefusedLogin();
 				Ui.AddToQueue(form, "Platform Lamp");
 				Ui.AddToQueue(form, "Whistle Sound");
 				form.Close();
@@ -171,7 +174,7 @@ namespace TrainzDownloaderPro.Tests
 					Ui.ClickButton(f, "cmdOk");
 				});
 				Ui.Field<MenuItem>(form, "mnuSettings").PerformClick();
-				Assert.Equal("dlspass", settings.FTPPassword);
+				Assert.Equal("dlspass", Settings.getInstance().FTPPassword);
 				foreach(Asset a in Ui.Queue(form))
 					Assert.Equal("dlspass", a.FTPLocation.Password);
 				Ui.WaitFor(delegate { return Ui.Queue(form).Count == 0 && File.Exists(Ui.Downloaded("kuid_45324_2001.zip")); }, 40);

@@ -87,13 +87,14 @@ namespace TrainzDownloaderPro.Tests
 			settings.CheckForDependencies = false;
 			settings.LanguageFileName = "English";
 			settings.Save();
-			typeof(Settings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			FieldInfo instance = typeof(Settings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+			instance.SetValue(null, null);
 			Settings loaded = Settings.getInstance();
 			Assert.NotSame(settings, loaded);
 			Assert.Equal(new object[] { "127.0.0.1", "dlsuser", "dlspass", true, false, Ui.GameFolder, Ui.Downloads, "English" },
 				new object[] { loaded.FPTServer, loaded.FTPUser, loaded.FTPPassword, loaded.DoubleClick, loaded.CheckForDependencies, loaded.TrainzFolder, loaded.DownloadFolder, loaded.LanguageFileName });
 			File.Delete(Path.Combine(Application.StartupPath, "settings.bin"));
-			typeof(Settings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			instance.SetValue(null, null);
 			Assert.True(Settings.getInstance().CheckForDependencies);
 			Assert.Equal("", Settings.getInstance().FTPUser);
 		}
