@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Windows.Forms;
 using Xunit;
 
@@ -14,10 +13,7 @@ namespace TrainzDownloaderPro.Tests
 				Ui.Fresh(true);
 				BrowserForm form = Ui.StartProgram();
 				ListBox list = Ui.Field<ListBox>(form, "_assetListBox");
-				ArrayList names = new ArrayList();
-				foreach(Asset a in list.Items)
-					names.Add(a.Name);
-				Assert.Equal(new object[] { "Country Station", "Station Platform", "Platform Lamp", "Park Bench", "Grass Texture", "Whistle Sound", "Horn Sound", "Goods Wagon" }, names.ToArray());
+				Assert.Equal(new object[] { "Country Station", "Station Platform", "Platform Lamp", "Park Bench", "Grass Texture", "Whistle Sound", "Horn Sound", "Goods Wagon" }, Ui.Names(list).ToArray());
 				Assert.Equal("http://www.auran.com/TRS2004/DLS_downloadasset.php?DownloadID=34959", ((Asset)list.Items[0]).LinkToDLS);
 				Assert.Equal(Settings.DOWNLOADSTATION_HOME, Ui.Field<TextBox>(form, "txtAddress").Text);
 			});
