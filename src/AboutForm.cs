@@ -27,6 +27,12 @@ namespace TrainzDownloaderPro
 			// Applied after InitLanguage so the styling covers the form once all its texts are
 			// set.
 			XPStyleFormatter.FormatForWinXP(this);
+
+			// Mono's LinkLabel clips centred text, so there the link is drawn from the left.
+			if(Environment.OSVersion.Platform == PlatformID.Unix)
+			{
+				linkLabelObneLia.TextAlign = ContentAlignment.MiddleLeft;
+			}
 		}
 
 		/// <summary>
