@@ -215,6 +215,7 @@ namespace TrainzDownloaderPro
 				process.StartInfo.FileName = "xdg-open";
 			}
 			process.Start();
+			process.Dispose();
 		}
 	}
 }

@@ -162,6 +162,14 @@ namespace TrainzDownloaderPro
 		#region Dispatcher_Finished
 		private void Dispatcher_Finished(object sender, FinishedEventArgs e)
 		{
+			// Raised on the install thread: the message and the closing run on the form's own
+			// thread. A form closed meanwhile has nothing left to show.
+			if(InvokeRequired)
+			{
+				if(!IsDisposed)
+					BeginInvoke(new DispatcherLayer.FinishedHandler(Dispatcher_Finished), new object[] { sender, e });
+				return;
+			}
 			string message;
 			// A run with no files gets its own message instead of a count of zero.
 			if(e.NrOfFiles==0)

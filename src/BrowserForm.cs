@@ -594,9 +594,9 @@ namespace TrainzDownloaderPro
 		private void InitLayoutDetails()
 		{
 			goToolBar.BringToFront();
-			// Major version above 4 and minor above 0 lets through 5.1 and 5.2 but rejects 5.0 and
-			// 6.0. The colour change also needs a manifest file next to the executable.
-			if((Environment.OSVersion.Version.Major > 4) && (Environment.OSVersion.Version.Minor > 0) && System.IO.File.Exists(Application.ExecutablePath + ".manifest"))
+			// Version 5.1 (XP) and later have visual styles. The colour change also needs a
+			// manifest file next to the executable.
+			if((Environment.OSVersion.Version >= new Version(5, 1)) && System.IO.File.Exists(Application.ExecutablePath + ".manifest"))
 			{
 				this.addressTextBoxPanel.BackColor = SystemColors.ControlLight;
 			}
@@ -635,12 +635,12 @@ namespace TrainzDownloaderPro
 		{
 			try
 			{
-				// Navigation errors here are swallowed, so ActionHome's own catch never sees them.
 				SurfTo(TrainzDownloaderPro.Settings.DOWNLOADSTATION_HOME);
 			}
-			catch(Exception)
+			catch(Exception err)
 			{
-				
+				// Shown here, since the start calls this without a catch of its own.
+				StatusMessage(err.Message);
 			}
 		}
 
@@ -785,6 +785,7 @@ namespace TrainzDownloaderPro
 			{
 				AddDependenciesToDownloadQueue(pack);
 			}
+			depForm.Dispose();
 		}
 
 
@@ -834,6 +835,7 @@ namespace TrainzDownloaderPro
 			{
 				AddDependenciesToDownloadQueue(pack);
 			}
+			depForm.Dispose();
 		}
 		
 		private void FoundFTPDetails(object sender, FTPDetailsEventArgs eva)
@@ -853,10 +855,19 @@ namespace TrainzDownloaderPro
 
 		private void FetchImage_Completed(object sender ,FetchedPictureEventArgs fpe)
 		{
+			// Raised on the fetch thread: the list and the details are read and changed on the
+			// form's own thread. A window closed meanwhile has nothing left to show.
+			if(InvokeRequired)
+			{
+				if(!IsDisposed)
+					BeginInvoke(new FetchImageThread.CompletedHandler(FetchImage_Completed), new object[] { sender, fpe });
+				return;
+			}
 			// This uses whatever is selected when the fetch finishes, which may differ from the
-			// asset whose picture was fetched.
+			// asset whose picture was fetched; a list emptied by a new page has nothing to show.
 			Asset currentAsset = (Asset)this._assetListBox.SelectedItem;
-			this.ProcessNewAsset(currentAsset);
+			if(currentAsset != null)
+				this.ProcessNewAsset(currentAsset);
 		}
 
 		private void mnuSettings_Click(object sender, System.EventArgs e)
@@ -951,6 +962,7 @@ namespace TrainzDownloaderPro
 			AboutForm about = new AboutForm();
 			
 			about.ShowDialog(this);
+			about.Dispose();
 		}
 
 		private void _assetListBox_DoubleClick(object sender, System.EventArgs e)
@@ -1067,6 +1079,7 @@ namespace TrainzDownloaderPro
 			{
 				GetFTPSettings();
 			}
+			settingsForm.Dispose();
 		}
 
 		private void ActionToggleDownloadQueue()
@@ -1177,6 +1190,7 @@ namespace TrainzDownloaderPro
 				this.txtAddress.Text = anUrl;		
 				SurfTo(anUrl);
 			}
+			paf.Dispose();
 		}
 	}
 }

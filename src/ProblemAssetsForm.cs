@@ -308,6 +308,7 @@ namespace TrainzDownloaderPro
 			ProblemAssetsTOExample pt = new ProblemAssetsTOExample();
 
 			pt.ShowDialog(this);
+			pt.Dispose();
 		}
 		#endregion
 	}

@@ -715,6 +715,7 @@ namespace TrainzDownloaderPro
 		{
 			BatchInstallForm a = new BatchInstallForm();
 			a.ShowDialog(this);
+			a.Dispose();
 		}
 
 		/// <summary>

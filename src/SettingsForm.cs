@@ -327,6 +327,8 @@ namespace TrainzDownloaderPro
 			txtTrainzFolder.Text = Settings.getInstance().TrainzFolder;
 			txtDownloadsFolder.Text = Settings.getInstance().DownloadFolder;
 			chkDependencies.Checked = Settings.getInstance().CheckForDependencies;
+			// The designer leaves the box unchecked, so a saved "off" fires no CheckedChanged.
+			trainzFolderGroupBox.Enabled = chkDependencies.Checked;
 			rbDoubleClick.Checked = Settings.getInstance().DoubleClick;
 			// Both radio buttons are set explicitly because the designer checks Single Click by
 			// default.
@@ -410,7 +412,7 @@ namespace TrainzDownloaderPro
 
 		/// <summary>
 		/// The Trainz folder can only be edited while dependency checking is on. Init setting
-		/// Checked also fires this handler, but only when the value actually changes.
+		/// Checked fires this handler only when the value changes, so Init sets the group too.
 		/// </summary>
 		private void chkDependencies_CheckedChanged(object sender, System.EventArgs e)
 		{
@@ -422,6 +424,7 @@ namespace TrainzDownloaderPro
 			PlanetAuranSearchSettingsForm psf = new PlanetAuranSearchSettingsForm();
 			psf.SurfTo("https://www.auran.com/planetauran/download_settings.htm");
 			psf.ShowDialog(this);
+			psf.Dispose();
 		}
 		
 		private void ChangePlanetAuranPassword_Click(object sender, System.EventArgs e)

@@ -73,6 +73,8 @@ namespace TrainzDownloaderPro.Tests
 				Ui.Fresh(true);
 				BrowserForm form = Ui.StartProgram();
 				AssetControl details = Ui.Field<AssetControl>(form, "_assetControl");
+				bool offThread = false;
+				details.Invalidated += delegate { offThread |= details.InvokeRequired; };
 				Asset asset = Ui.Select(form, "Whistle Sound");
 				Ui.WaitFor(delegate { return Ui.Field<PictureBox>(details, "image").Image != null; });
 
@@ -93,6 +95,7 @@ namespace TrainzDownloaderPro.Tests
 				Assert.Equal("kuid:45324:1003", details.Asset.Kuid);
 				Ui.WaitFor(delegate { return other.Image != null; });
 				Ui.Pump(200);
+				Assert.False(offThread);
 				ArrayList cached = new ArrayList();
 				foreach(Asset a in FileHelper.LoadAssetCache())
 					cached.Add(a.LinkToDLS);
@@ -117,6 +120,10 @@ namespace TrainzDownloaderPro.Tests
 				Assert.Equal("kuid:45324:2002", Ui.Field<AssetControl>(form, "_assetControl").Asset.Kuid);
 				Assert.Equal("/trs2004/kuid_45324_2002.zip", asset.FTPLocation.FileName);
 				Ui.WaitFor(delegate { return asset.Image != null; });
+
+				Ui.Field<ListBox>(form, "_assetListBox").ClearSelected();
+				Ui.Call(form, "_assetListBox_DoubleClick", Ui.Field<ListBox>(form, "_assetListBox"), System.EventArgs.Empty);
+				Assert.Null(Ui.Field<AssetControl>(form, "_assetControl").Asset);
 			});
 		}
 	}

@@ -151,6 +151,7 @@ namespace TrainzDownloaderPro.Tests
 					string page = null;
 					Ui.WhenShown("SettingsForm", delegate (Form f)
 					{
+						Assert.False(Ui.Field<GroupBox>(f, "trainzFolderGroupBox").Enabled);
 						Ui.WhenShown("PlanetAuranSearchSettingsForm", delegate (Form p)
 						{
 							AxSHDocVw.AxWebBrowser browser = Ui.Field<AxSHDocVw.AxWebBrowser>(p, "_browser");

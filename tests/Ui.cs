@@ -137,6 +137,9 @@ namespace TrainzDownloaderPro.Tests
 					{
 						try
 						{
+							// The program shows its windows from its UI thread only.
+							if(_marshal.InvokeRequired)
+								throw new InvalidOperationException(f.GetType().Name + " was shown off the UI thread.");
 							((Action<Form>)answer[1])(f);
 						}
 						catch(Exception e)
