@@ -62,6 +62,8 @@ namespace TrainzDownloaderPro
 				clientSocket = null;
 			}
 			loggedin = false;
+			// A new connection starts in ASCII mode.
+			binMode = false;
 		}
 		
 		/// <summary>
@@ -124,6 +126,7 @@ namespace TrainzDownloaderPro
 					// For "500 Unknown" the message is "Unknown".
 					throw new FtpException(result.Substring(4));
 				}
+				this.binMode = value;
 			}
 		}
 
@@ -151,7 +154,7 @@ namespace TrainzDownloaderPro
 			}
 			catch(Exception ex)
 			{
-				if(clientSocket != null && clientSocket.Connected)
+				if(clientSocket != null)
 				{
 					clientSocket.Close();
 				}
@@ -250,103 +253,118 @@ namespace TrainzDownloaderPro
 			}
 
 			FileStream output = null;
-			// An existing file is opened without truncation, and writing starts at position 0
-			// unless the resume seek moves it.
+			// An existing file is kept for a resume, whose seek moves past its bytes, and emptied
+			// otherwise.
 			if(!File.Exists(locFileName))
 			{
 				output = File.Create(locFileName);
 			}
 			else	// file exists
 			{
-				output = new FileStream(locFileName, FileMode.Open);
+				output = new FileStream(locFileName, resume ? FileMode.Open : FileMode.Truncate);
 			}
 
-			// The PASV data connection is opened before REST and RETR, so the server has a
-			// connection ready when the transfer starts.
-			Socket dataSocket = createDataSocket();
-
-			long offset = 0;
-			
-			if(resume)
+			// The file and the data connection are closed however the transfer ends.
+			Socket dataSocket = null;
+			try
 			{
-				// try to resume: get size of local output file and use it as offset
-				offset = output.Length;
+				// The PASV data connection is opened before REST and RETR, so the server has a
+				// connection ready when the transfer starts.
+				dataSocket = createDataSocket();
 
-				if(offset > 0)
+				// Get size of the file
+				sendCommand("SIZE " + remFileName);
+				// The reply "213 1048576" gives 1048576. If there is no space or the number does not
+				// parse, fileSize stays 1.
+				int pos = result.IndexOf(" ");
+				long fileSize = 1;
+				if(pos != -1)
 				{
-					// send resume
-					sendCommand("REST " + offset);
-
-					if(this.resultCode != 350)
+					string fileSizeS = result.Substring(pos + 1);
+				
+					try
 					{
-						// reset resume
-						offset = 0;
-						AddLog("Resuming not supported:" + result.Substring(4), "FtpClient");
+						fileSize = long.Parse(fileSizeS);
 					}
-					else
+					catch(Exception)
 					{
-						AddLog("Resuming at offset " + offset, "FtpClient");
-						// move output file stream to resume position
-						output.Seek(offset, SeekOrigin.Begin);
 					}
 				}
-			}
+				// FoundFileSize and Progress are raised without null checks and need subscribers.
+				FoundFileSize(this, new FileSizeEventArgs(fileSize));
+
+				long offset = 0;
 			
-			// Get size of the file
-			sendCommand("SIZE " + remFileName);
-			// The reply "213 1048576" gives 1048576. If there is no space or the number does not
-			// parse, fileSize stays 1.
-			int pos = result.IndexOf(" ");
-			long fileSize = 1;
-			if(pos != -1)
-			{
-				string fileSizeS = result.Substring(pos + 1);
-				
-				try
+				// REST comes after SIZE, right before RETR: any other command in between cancels
+				// the restart marker.
+				if(resume)
 				{
-					fileSize = long.Parse(fileSizeS);
+					// try to resume: get size of local output file and use it as offset
+					offset = output.Length;
+
+					if(offset > 0)
+					{
+						// send resume
+						sendCommand("REST " + offset);
+
+						if(this.resultCode != 350)
+						{
+							// reset resume
+							offset = 0;
+							AddLog("Resuming not supported:" + result.Substring(4), "FtpClient");
+						}
+						else
+						{
+							AddLog("Resuming at offset " + offset, "FtpClient");
+							// move output file stream to resume position
+							output.Seek(offset, SeekOrigin.Begin);
+						}
+					}
 				}
-				catch(Exception)
+
+				// send retrieve command
+				sendCommand("RETR " + remFileName);
+
+				// A 150 or 125 reply means the server is starting the transfer on the data connection.
+				// A small file may be sent whole before the reply is read; its completion reply (226
+				// or 250) then comes with the 150, and the last line read is the one kept.
+				if(this.resultCode != 150 && this.resultCode != 125 && this.resultCode != 226 && this.resultCode != 250)
 				{
+					throw new FtpException(result.Substring(4));
+				}
+
+				DateTime timeout = DateTime.Now.AddSeconds(timeoutSeconds);
+
+				// get and write data to output file
+				long totalBytes = 0;
+
+				// Receive returns 0 when the server closes the data connection, and that marks end of
+				// file. totalBytes counts this transfer only and does not include a resume offset.
+				while ((bytes = dataSocket.Receive(buffer, buffer.Length, 0)) > 0)
+				{
+					output.Write(buffer, 0, bytes);
+				
+					totalBytes += bytes;
+				
+					Progress(this, new ProgressEventArgs(totalBytes));
 				}
 			}
-			// FoundFileSize and Progress are raised without null checks and need subscribers.
-			FoundFileSize(this, new FileSizeEventArgs(fileSize));
-
-			// send retrieve command
-			sendCommand("RETR " + remFileName);
-
-			// A 150 or 125 reply means the server is starting the transfer on the data connection.
-			if(this.resultCode != 150 && this.resultCode != 125)
+			finally
 			{
-				throw new FtpException(result.Substring(4));
-			}
+				output.Close();
 
-			DateTime timeout = DateTime.Now.AddSeconds(timeoutSeconds);
-
-			// get and write data to output file
-			long totalBytes = 0;
-
-			// Receive returns 0 when the server closes the data connection, and that marks end of
-			// file. totalBytes counts this transfer only and does not include a resume offset.
-			while ((bytes = dataSocket.Receive(buffer, buffer.Length, 0)) > 0)
-			{
-				output.Write(buffer, 0, bytes);
-				
-				totalBytes += bytes;
-				
-				Progress(this, new ProgressEventArgs(totalBytes));
-			}
-			output.Close();
-
-			if(dataSocket.Connected)
-			{
-				dataSocket.Close();
+				if(dataSocket != null)
+				{
+					dataSocket.Close();
+				}
 			}
 
 			// The completion reply (226 or 250) comes on the control connection only after the
-			// data connection is done.
-			readResponse();
+			// data connection is done, unless it came with the RETR reply.
+			if(resultCode == 150 || resultCode == 125)
+			{
+				readResponse();
+			}
 
 			if(resultCode != 226 && resultCode != 250)
 			{
@@ -530,7 +548,7 @@ namespace TrainzDownloaderPro
 			}
 			catch(Exception ex)
 			{
-				if(s != null && s.Connected)
+				if(s != null)
 				{
 					s.Close();
 				}

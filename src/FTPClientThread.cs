@@ -148,6 +148,8 @@ namespace TrainzDownloaderPro
 			}
 			catch(Exception e)
 			{
+				// A failed download or move leaves no temporary file behind.
+				CancelDownload();
 				// Every error ends here as a log entry. A failure while logging is ignored, so
 				// nothing escapes this method.
 				try

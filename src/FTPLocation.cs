@@ -34,7 +34,10 @@ namespace TrainzDownloaderPro
 			_filename = "";
 		}
 		
-		public FTPLocation(string ftpURL)
+		/// <summary>
+		/// Parts missing from the URL stay empty, as in a new FTPLocation.
+		/// </summary>
+		public FTPLocation(string ftpURL) : this()
 		{
 			if(!ftpURL.StartsWith("ftp://"))
 			{

@@ -389,6 +389,9 @@ namespace TrainzDownloaderPro
 			UpdateAssetControl();
 			UpdateListBox();
 			UpdateGUI();
+			// Made now, on the UI thread, so that the download thread's events are handed over to
+			// it even while the queue is hidden.
+			CreateHandle();
 			InitFtpClientThread();
 
 			downloadPollTimer.Interval=1000;
@@ -510,6 +513,8 @@ namespace TrainzDownloaderPro
 		{
 			if(_downloadThread != null)
 				_downloadThread.Abort();
+			// Nothing is being downloaded until the timer starts the head of the queue again.
+			_currentDownloading = null;
 			fileProgressBar.Value = 0;
 			InitFtpClientThread();
 		}
@@ -522,7 +527,8 @@ namespace TrainzDownloaderPro
 		{
 			lock(_queue)
 			{
-				_queue = new ArrayList();
+				// Emptied in place, so every lock on the queue stays on this one list.
+				_queue.Clear();
 				if (_currentDownloading != null)
 				{
 					_queue.Add(_currentDownloading);
@@ -622,6 +628,13 @@ namespace TrainzDownloaderPro
 		/// </summary>
 		private void FileProgress(object sender, ProgressEventArgs eva)
 		{			
+			// Raised on the download thread, like the handlers below: the controls are changed on
+			// their own thread.
+			if(InvokeRequired)
+			{
+				BeginInvoke(new FTPClientThread.ProgressHandler(FileProgress), new object[] { sender, eva });
+				return;
+			}
 			try 
 			{
 				int progress = (int)(eva.ProgressInBytes / 1024);
@@ -637,6 +650,11 @@ namespace TrainzDownloaderPro
 		/// </summary>
 		private void FileSize(object sender, FileSizeEventArgs eva)
 		{			
+			if(InvokeRequired)
+			{
+				BeginInvoke(new FTPClientThread.FoundFileSizeHandler(FileSize), new object[] { sender, eva });
+				return;
+			}
 			try 
 			{
 				int fileSize = (int)(eva.FileSizeInBytes / 1024);
@@ -653,6 +671,13 @@ namespace TrainzDownloaderPro
 		/// </summary>
 		private void FinishedDownloading(object sender, EventArgs eva)
 		{
+			// The download thread waits for this, so the timer cannot start the finished head
+			// again before it has left the queue.
+			if(InvokeRequired)
+			{
+				Invoke(new FTPClientThread.FinishedDownloadingHandler(FinishedDownloading), new object[] { sender, eva });
+				return;
+			}
 			lock (_queue)
 			{
 				_currentDownloading = null;
@@ -673,6 +698,11 @@ namespace TrainzDownloaderPro
 
 		private void AddToLog(object sender, LogEventArgs eva)
 		{
+			if(InvokeRequired)
+			{
+				BeginInvoke(new FTPClientThread.AddToLogChangeHandler(AddToLog), new object[] { sender, eva });
+				return;
+			}
 			lblStatus.Text = eva.Text;
 		}
 

@@ -68,6 +68,60 @@ namespace TrainzDownloaderPro.Tests
 			}
 		}
 
+		[Fact]
+		public void AFileSentWholeBeforeItsOpeningReplyIsReadArrivesWhole()
+		{
+			// A peer that sends the file at once and then its opening and completion replies together.
+			TcpListener peer = new TcpListener(IPAddress.Parse("127.0.0.2"), 21);
+			TcpListener data = new TcpListener(IPAddress.Parse("127.0.0.2"), 0);
+			peer.Start();
+			data.Start();
+			int port = ((IPEndPoint)data.LocalEndpoint).Port;
+			Thread thread = new Thread(delegate ()
+			{
+				using(TcpClient c = peer.AcceptTcpClient())
+				using(StreamReader reader = new StreamReader(c.GetStream(), Encoding.ASCII))
+				{
+					Stream s = c.GetStream();
+					Send(s, "220 Ready\r\n");
+					for(string line = reader.ReadLine(); line != null && !line.StartsWith("QUIT"); line = reader.ReadLine())
+					{
+						if(line.StartsWith("RETR"))
+						{
+							using(TcpClient d = data.AcceptTcpClient())
+								Send(d.GetStream(), "hello");
+							Send(s, "150 Opening data connection\r\n226 Transfer complete\r\n");
+						}
+						else if(line.StartsWith("PASV"))
+							Send(s, "227 Entering passive mode (127,0,0,2," + (port >> 8) + "," + (port & 255) + ")\r\n");
+						else if(line.StartsWith("USER"))
+							Send(s, "331 Password required\r\n");
+						else if(line.StartsWith("PASS"))
+							Send(s, "230 Logged in\r\n");
+						else if(line.StartsWith("TYPE"))
+							Send(s, "200 Type set\r\n");
+						else if(line.StartsWith("SIZE"))
+							Send(s, "213 5\r\n");
+					}
+					Send(s, "221 Bye\r\n");
+				}
+			});
+			thread.Start();
+			try
+			{
+				FTPClient client = Client("127.0.0.2", "dlspass");
+				string target = Path.GetTempFileName();
+				client.Download("/trs2004/small.zip", target);
+				client.Close();
+				Assert.Equal("hello", File.ReadAllText(target));
+			}
+			finally
+			{
+				peer.Stop();
+				data.Stop();
+			}
+		}
+
 		static void Send(Stream s, string text)
 		{
 			byte[] bytes = Encoding.ASCII.GetBytes(text);
@@ -78,10 +132,15 @@ namespace TrainzDownloaderPro.Tests
 		public void AMissingFileThrowsAndAPresentOneArrivesWhole()
 		{
 			FTPClient client = Client("127.0.0.1", "dlspass");
-			FtpException e = Assert.Throws<FtpException>(delegate { client.Download("/trs2004/kuid_9_9.zip", Path.GetTempFileName()); });
+			string refused = Path.GetTempFileName();
+			FtpException e = Assert.Throws<FtpException>(delegate { client.Download("/trs2004/kuid_9_9.zip", refused); });
 			Assert.Contains("No such file", e.Message);
+			// The refused download has let go of its file.
+			File.Open(refused, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 
+			// A longer file of an earlier download is replaced whole.
 			string target = Path.GetTempFileName();
+			File.WriteAllBytes(target, new byte[10000]);
 			client.Download("/trs2004/kuid_45324_3001.zip", target);
 			client.Close();
 			Assert.Equal(File.ReadAllBytes(Ui.Package("kuid_45324_3001.zip")), File.ReadAllBytes(target));

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -95,7 +96,10 @@ namespace TrainzDownloaderPro.Tests
 				BrowserForm form = Ui.StartProgram();
 				QueueControl queue = Ui.Field<QueueControl>(form, "_queueControl");
 				ArrayList status = ArrayList.Synchronized(new ArrayList());
-				Ui.Field<Label>(queue, "lblStatus").TextChanged += delegate (object s, System.EventArgs e) { status.Add(((Label)s).Text); };
+				Thread ui = Thread.CurrentThread;
+				bool offThread = false;
+				Ui.Field<Label>(queue, "lblStatus").TextChanged += delegate (object s, System.EventArgs e) { status.Add(((Label)s).Text); offThread |= Thread.CurrentThread != ui; };
+				Ui.Field<Button>(queue, "RemoveAllButton").EnabledChanged += delegate { offThread |= Thread.CurrentThread != ui; };
 				Ui.Toolbar(form, "browserToolBar", "cmdToggleDownloadQueue");
 				Assert.True(queue.Visible);
 				Ui.AddToQueue(form, "Country Station");
@@ -110,6 +114,7 @@ namespace TrainzDownloaderPro.Tests
 				Assert.Contains("Downloading /trs2004/kuid_45324_1003.zip from 127.0.0.1", status.ToArray());
 				Assert.Contains("Downloading /trs2004/kuid_45324_3001.zip from 127.0.0.1", status.ToArray());
 				Assert.Empty(FileHelper.LoadQueue());
+				Assert.False(offThread);
 			});
 		}
 
@@ -167,6 +172,10 @@ namespace TrainzDownloaderPro.Tests
 				form.Close();
 
 				form = Ui.StartProgram();
+				// The queue stays hidden: its controls are still changed on the UI thread only.
+				Thread ui = Thread.CurrentThread;
+				bool offThread = false;
+				Ui.Field<Label>(Ui.Field<QueueControl>(form, "_queueControl"), "lblStatus").TextChanged += delegate { offThread |= Thread.CurrentThread != ui; };
 				Assert.Equal(new object[] { "Platform Lamp", "Whistle Sound" }, Ui.Names(Ui.Field<ListBox>(Ui.Field<QueueControl>(form, "_queueControl"), "assetListBox")).ToArray());
 				Ui.WhenShown("SettingsForm", delegate (Form f)
 				{
@@ -179,6 +188,7 @@ namespace TrainzDownloaderPro.Tests
 					Assert.Equal("dlspass", a.FTPLocation.Password);
 				Ui.WaitFor(delegate { return Ui.Queue(form).Count == 0 && File.Exists(Ui.Downloaded("kuid_45324_2001.zip")); }, 40);
 				Assert.True(File.Exists(Ui.Downloaded("kuid_45324_1005.zip")));
+				Assert.False(offThread);
 			});
 		}
 	}
