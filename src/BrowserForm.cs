@@ -902,6 +902,11 @@ namespace TrainzDownloaderPro
 
 		private void _browser_DocumentComplete(object sender, AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEvent e)
 		{
+			// As in HiddenBrowserForm, only the whole page's completion lists its assets.
+			if(e.pDisp != _browser.GetOcx())
+			{
+				return;
+			}
 			this.txtAddress.Text = _browser.LocationURL;
 			string html = GetHTMLFromContentFrame();
 			this.InitListBox(html);

@@ -49,6 +49,7 @@ namespace TrainzDownloaderPro
 		{
 			GetCurrentAsset();
 			_hiddenForm.ShowDialog();
+			_hiddenForm.Dispose();
 		}
 
 		/// <summary>

@@ -31,10 +31,11 @@ namespace TrainzDownloaderPro
 		private Image GetImage(string url)
 		{
 			Image image = null;
+			HttpWebResponse webResp = null;
 			try
 			{
 				HttpWebRequest webReq = (HttpWebRequest)WebRequest.Create(url);
-				HttpWebResponse webResp = (HttpWebResponse)webReq.GetResponse();
+				webResp = (HttpWebResponse)webReq.GetResponse();
 				Stream s = webResp.GetResponseStream();
 				// Image.FromStream reads the stream; the leftover bytes are drained afterwards.
 				image = Image.FromStream(s);
@@ -60,6 +61,9 @@ namespace TrainzDownloaderPro
 			}
 			catch(Exception)
 			{
+				// A picture that cannot be read still gives its connection back.
+				if(webResp != null)
+					webResp.Close();
 			}
 			return image;
 		}

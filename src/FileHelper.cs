@@ -33,10 +33,11 @@ namespace TrainzDownloaderPro
 		public static Image GetImage(string url)
 		{
 			Image image = null;
+			HttpWebResponse webResp = null;
 			try
 			{
 				HttpWebRequest webReq = (HttpWebRequest)WebRequest.Create(url);
-				HttpWebResponse webResp = (HttpWebResponse)webReq.GetResponse();
+				webResp = (HttpWebResponse)webReq.GetResponse();
 				Stream s = webResp.GetResponseStream();
 				image = Image.FromStream(s);
 
@@ -58,6 +59,9 @@ namespace TrainzDownloaderPro
 			catch(Exception e)
 			{
 				Console.WriteLine("Error loading image from url: " + url + "\r\n" + e.Message);
+				// A picture that cannot be read still gives its connection back.
+				if(webResp != null)
+					webResp.Close();
 			}
 			return image;
 		}
@@ -69,9 +73,15 @@ namespace TrainzDownloaderPro
 		private static void SaveObject(string fileName, Object theObject)
 		{ 
 			FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
-			BinaryFormatter formatter = new BinaryFormatter();
-			formatter.Serialize(fs, theObject);
-			fs.Close(); 
+			try
+			{
+				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Serialize(fs, theObject);
+			}
+			finally
+			{
+				fs.Close(); 
+			}
 		}
 
 		/// <summary>
@@ -248,14 +258,14 @@ namespace TrainzDownloaderPro
 		{
 			ArrayList returnAssets = new ArrayList();
 			String logFile = Settings.getInstance().TrainzFolder + LOG_FILENAME;
+			StreamReader reader = null;
 
 			try
 			{
-				StreamReader reader = new StreamReader(logFile, System.Text.Encoding.Default);	
+				reader = new StreamReader(logFile, System.Text.Encoding.Default);	
 					
 				String line = "";
 				String[] lines;
-				// The reader is not closed if parsing throws, since Close is inside the try.
 				while((line = reader.ReadLine()) != null) 
 				{
 					line = stripHTML(line);
@@ -278,6 +288,9 @@ namespace TrainzDownloaderPro
 			catch(Exception e)
 			{
 				Console.WriteLine("FileHelper.AnalyzeLogFile exception " + e.Message);
+				// A line that cannot be parsed does not keep the log open.
+				if(reader != null)
+					reader.Close();
 			}
 			return returnAssets;
 		}

@@ -209,9 +209,14 @@ namespace TrainzDownloaderPro
 		/// <param name="e"></param>
 		private void _browser_DocumentComplete(object sender, AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEvent e)
 		{
+			// Each frame of a page completes on its own; the page itself completes last, with the
+			// browser's own object, and only then is it handed on.
+			if(e.pDisp != _browser.GetOcx())
+			{
+				return;
+			}
 			// Get outer HTML from html page
 			mshtml.HTMLDocument doc = (mshtml.HTMLDocument) _browser.Document;
-			// Always reads the top-level document, whichever frame raised the event.
 			string html = doc.documentElement.outerHTML;
 
 			// Fire an event with the HTML as argument

@@ -79,8 +79,8 @@ namespace TrainzDownloaderPro
 			if(truncStart>-1)
 			{
 				truncStart+=start.Length;
-				// search second search string
-				int truncStop = source.IndexOf(stop, truncStart+1);
+				// search second search string; found right at the start, it gives an empty value
+				int truncStop = source.IndexOf(stop, truncStart);
 				if(truncStop>-1)
 				{
 					result = sourceOri.Substring(truncStart, truncStop-truncStart);
@@ -336,6 +336,7 @@ namespace TrainzDownloaderPro
 			// ShowDialog blocks until the completion handler closes the form, which then starts
 			// the pack contents request.
 			hiddenForm.ShowDialog();
+			hiddenForm.Dispose();
 		}
 
 		private void GetPackContents(string html)
@@ -350,6 +351,7 @@ namespace TrainzDownloaderPro
 			Console.WriteLine(link);
 			hiddenForm.SurfTo(link);
 			hiddenForm.ShowDialog();
+			hiddenForm.Dispose();
 		}
 		/// <summary>
 		/// looks up the dependencies of an asset-list, resulting ftp locations
@@ -379,6 +381,7 @@ namespace TrainzDownloaderPro
 			if(showHiddenForm)
 			{
 				f.ShowDialog();
+				f.Dispose();
 			}
 		}
 		/// <summary>
@@ -556,6 +559,7 @@ namespace TrainzDownloaderPro
 			hiddenForm.LabelText = message;
 			hiddenForm.SurfTo(theAssetWithoutDetails.LinkToDLS);
 			hiddenForm.ShowDialog();
+			hiddenForm.Dispose();
 		}
 		/// <summary>
 		/// A nasty FTP Location may have the filename here.
@@ -585,8 +589,11 @@ namespace TrainzDownloaderPro
 		public static string GetFolderName(Asset theAsset)
 		{
 			string result = StripFileFromFTPLocation(theAsset.FTPLocation.FileName).Trim();
-			// cut the .zip extension
-			result = result.Substring(0, result.Length-4);
+			// cut the .zip extension; a name too short to have one stays as it is
+			if(result.Length >= 4)
+			{
+				result = result.Substring(0, result.Length-4);
+			}
 			return result;
 		}
 		/// <summary>
@@ -602,6 +609,7 @@ namespace TrainzDownloaderPro
 			// A fixed download page is loaded only to read the FTP login shown on it.
 			hiddenForm.SurfTo("http://www.auran.com/TRS2004/DLS_downloadasset.php?DownloadID=34959");
 			hiddenForm.ShowDialog();
+			hiddenForm.Dispose();
 		}
 		/// <summary>
 		/// Callback method when the FTP Details page has been loaded.

@@ -119,6 +119,8 @@ namespace TrainzDownloaderPro.Tests
 				Ui.Call(form, "_assetListBox_DoubleClick", Ui.Field<ListBox>(form, "_assetListBox"), System.EventArgs.Empty);
 				Assert.Equal("kuid:45324:2002", Ui.Field<AssetControl>(form, "_assetControl").Asset.Kuid);
 				Assert.Equal("/trs2004/kuid_45324_2002.zip", asset.FTPLocation.FileName);
+				// Its page shows no version: the field stays empty.
+				Assert.Equal("", asset.Version);
 				Ui.WaitFor(delegate { return asset.Image != null; });
 
 				Ui.Field<ListBox>(form, "_assetListBox").ClearSelected();

@@ -38,6 +38,10 @@ namespace TrainzDownloaderPro.Tests
 				foreach(DependencyAsset d in checker.Dependencies)
 					shown.Add(d.ToString());
 				Assert.Equal(new object[] { "To download: Station Platform", "In Trainz install: kuid_45324_1006.zip", "Built-in content: Grass Texture" }, shown.ToArray());
+
+				// A location that names a folder, not a file, has no file to find anywhere.
+				checker.FilterDependencies(ParserHelper.ParseDependencies("<PRE>kuid:1:1 { ftp://dlsuser:dlspass@127.0.0.1/trs2004/ asset-name \"Folder\" }</PRE>"));
+				Assert.Equal("To download: Folder", ((DependencyAsset)checker.Dependencies[0]).ToString());
 			});
 		}
 

@@ -25,8 +25,18 @@ namespace AxSHDocVw
 		}
 	}
 
+	/// <summary>
+	/// pDisp is the browser object of the frame that completed; pages here have no frames, so it
+	/// is always the page's own, GetOcx().
+	/// </summary>
 	public class DWebBrowserEvents2_DocumentCompleteEvent
 	{
+		public object pDisp;
+
+		public DWebBrowserEvents2_DocumentCompleteEvent(object pDisp)
+		{
+			this.pDisp = pDisp;
+		}
 	}
 
 	/// <summary>
@@ -76,6 +86,11 @@ namespace AxSHDocVw
 		public string LocationURL
 		{
 			get { return _locationURL; }
+		}
+
+		public object GetOcx()
+		{
+			return this;
 		}
 
 		public void BeginInit()
@@ -136,6 +151,18 @@ namespace AxSHDocVw
 			_poll.Stop();
 		}
 
+		/// <summary>
+		/// A browser that is done with stops loading, as the real control does.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing)
+			{
+				Stop();
+			}
+			base.Dispose(disposing);
+		}
+
 		private void Load(string url)
 		{
 			Stop();
@@ -172,7 +199,7 @@ namespace AxSHDocVw
 			RaiseStatusText("Done");
 			if(DocumentComplete != null)
 			{
-				DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent());
+				DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent(GetOcx()));
 			}
 		}
 
