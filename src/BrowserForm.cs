@@ -919,6 +919,9 @@ namespace TrainzDownloaderPro
 			_assetControl = new TrainzDownloaderPro.AssetControl();
 			_assetControl.Dock = DockStyle.Fill;
 			this.AssetDetailsPanel.Controls.Add(_assetControl);
+			// A hidden control gets no handle of its own. The queue's is made now, inside this
+			// window, so that the download thread's events reach the UI thread while it is hidden.
+			IntPtr queueHandle = _queueControl.Handle;
 			
 		}
 

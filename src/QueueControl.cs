@@ -389,9 +389,6 @@ namespace TrainzDownloaderPro
 			UpdateAssetControl();
 			UpdateListBox();
 			UpdateGUI();
-			// Made now, on the UI thread, so that the download thread's events are handed over to
-			// it even while the queue is hidden.
-			CreateHandle();
 			InitFtpClientThread();
 
 			downloadPollTimer.Interval=1000;
