@@ -336,8 +336,8 @@ namespace TrainzDownloaderPro
         //update text of textboxes to selected asset
         private void UpdateTextBoxes()
         {
-            // Errors while filling the labels are swallowed so a bad asset leaves the old display
-            // rather than throwing.
+            // Errors while filling the labels are swallowed so a bad asset does not throw; the
+            // labels filled before the error keep their new values.
             try
             {
                 if (_asset != null)
