@@ -134,12 +134,15 @@ namespace TrainzDownloaderPro.Tests
 			{
 				BrowserForm form = StartWithARefusedLogin();
 				QueueControl queue = Ui.Field<QueueControl>(form, "_queueControl");
+				// The next try may start in the same pump as a failure is shown, so every status is watched.
+				bool failed = false;
+				Ui.Field<Label>(queue, "lblStatus").TextChanged += delegate (object s, System.EventArgs e) { failed |= ((Label)s).Text.StartsWith("Download failed:"); };
 				Ui.Toolbar(form, "browserToolBar", "cmdToggleDownloadQueue");
 				Ui.AddToQueue(form, "Platform Lamp");
 				Ui.AddToQueue(form, "Park Bench");
 				Ui.AddToQueue(form, "Horn Sound");
 				Ui.WaitFor(delegate { return Ui.Field<Asset>(queue, "_currentDownloading") != null; });
-				Ui.WaitFor(delegate { return Ui.Field<Label>(queue, "lblStatus").Text.StartsWith("Download failed:"); });
+				Ui.WaitFor(delegate { return failed; });
 
 				ListBox list = Ui.Field<ListBox>(queue, "assetListBox");
 				list.SetSelected(0, true);
