@@ -114,6 +114,7 @@ namespace TrainzDownloaderPro.Tests
 				client.Download("/trs2004/small.zip", target);
 				client.Close();
 				Assert.Equal("hello", File.ReadAllText(target));
+				File.Delete(target);
 			}
 			finally
 			{
@@ -137,6 +138,7 @@ namespace TrainzDownloaderPro.Tests
 			Assert.Contains("No such file", e.Message);
 			// The refused download has let go of its file.
 			File.Open(refused, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+			File.Delete(refused);
 
 			// A longer file of an earlier download is replaced whole.
 			string target = Path.GetTempFileName();
@@ -144,6 +146,7 @@ namespace TrainzDownloaderPro.Tests
 			client.Download("/trs2004/kuid_45324_3001.zip", target);
 			client.Close();
 			Assert.Equal(File.ReadAllBytes(Ui.Package("kuid_45324_3001.zip")), File.ReadAllBytes(target));
+			File.Delete(target);
 		}
 	}
 }
