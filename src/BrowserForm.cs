@@ -843,7 +843,7 @@ namespace TrainzDownloaderPro
 			FTPLocation location = eva.FTPLocation;
 			// The credentials are saved before the busy flag is cleared, so a request started next
 			// sees the stored values.
-			Settings.getInstance().FPTServer = location.Server;
+			Settings.getInstance().FTPServer = location.Server;
 			Settings.getInstance().FTPPassword = location.Password;
 			Settings.getInstance().FTPUser = location.User;
 			Settings.getInstance().Save();
@@ -995,7 +995,7 @@ namespace TrainzDownloaderPro
 				Settings setting = Settings.getInstance();
 				// This test reads the server field, while ProcessNewAsset tests the user field.
 				// Either one being empty starts a credential fetch.
-				if(setting.FPTServer.Equals(""))
+				if(setting.FTPServer.Equals(""))
 				{
 					GetFTPSettings();
 				}

@@ -310,7 +310,7 @@ namespace TrainzDownloaderPro
 			location.FileName = ftpLocation;
 			// Server, user and password come from settings, not from the page; only the file name
 			// is taken from the html.
-			location.Server = Settings.getInstance().FPTServer;
+			location.Server = Settings.getInstance().FTPServer;
 			location.User = Settings.getInstance().FTPUser;
 			location.Password = Settings.getInstance().FTPPassword;
 			location.FileName = ftpLocation;

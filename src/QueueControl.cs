@@ -714,7 +714,7 @@ namespace TrainzDownloaderPro
 			{
 				if (!_downloadThread.IsAlive) 
 				{
-					if (!Settings.getInstance().FPTServer.Equals(""))
+					if (!Settings.getInstance().FTPServer.Equals(""))
 					{
 						if (_queue.Count > 0)
 						{

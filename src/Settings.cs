@@ -79,7 +79,7 @@ namespace TrainzDownloaderPro {
             }
         }
 
-        public string FPTServer
+        public string FTPServer
         {
             get
             {

@@ -18,7 +18,7 @@ namespace TrainzDownloaderPro.Tests
 				Ui.StartProgram();
 				Ui.WaitFor(delegate { return Settings.getInstance().FTPUser != ""; });
 				Settings saved = FileHelper.LoadSettings();
-				Assert.Equal("127.0.0.1", saved.FPTServer);
+				Assert.Equal("127.0.0.1", saved.FTPServer);
 				Assert.Equal("dlsuser", saved.FTPUser);
 				Assert.Equal("dlspass", saved.FTPPassword);
 			});

@@ -80,7 +80,7 @@ namespace TrainzDownloaderPro.Tests
 		public void SavedSettingsAreLoadedAgainOnTheNextStart()
 		{
 			Settings settings = Ui.Fresh(false);
-			settings.FPTServer = "127.0.0.1";
+			settings.FTPServer = "127.0.0.1";
 			settings.FTPUser = "dlsuser";
 			settings.FTPPassword = "dlspass";
 			settings.DoubleClick = true;
@@ -92,7 +92,7 @@ namespace TrainzDownloaderPro.Tests
 			Settings loaded = Settings.getInstance();
 			Assert.NotSame(settings, loaded);
 			Assert.Equal(new object[] { "127.0.0.1", "dlsuser", "dlspass", true, false, Ui.GameFolder, Ui.Downloads, "English" },
-				new object[] { loaded.FPTServer, loaded.FTPUser, loaded.FTPPassword, loaded.DoubleClick, loaded.CheckForDependencies, loaded.TrainzFolder, loaded.DownloadFolder, loaded.LanguageFileName });
+				new object[] { loaded.FTPServer, loaded.FTPUser, loaded.FTPPassword, loaded.DoubleClick, loaded.CheckForDependencies, loaded.TrainzFolder, loaded.DownloadFolder, loaded.LanguageFileName });
 			File.Delete(Path.Combine(Application.StartupPath, "settings.bin"));
 			instance.SetValue(null, null);
 			Assert.True(Settings.getInstance().CheckForDependencies);

@@ -199,7 +199,7 @@ namespace TrainzDownloaderPro.Tests
 			settings.DownloadFolder = Downloads;
 			if(withLogin)
 			{
-				settings.FPTServer = "127.0.0.1";
+				settings.FTPServer = "127.0.0.1";
 				settings.FTPUser = "dlsuser";
 				settings.FTPPassword = "dlspass";
 			}
