@@ -121,7 +121,7 @@ namespace TrainzDownloaderPro
 			this.AddToQueueButton.TabIndex = 2;
 			this.AddToQueueButton.Text = "Add to Queue";
 			this.toolTip.SetToolTip(this.AddToQueueButton, "Add these items to the download queue");
-			this.AddToQueueButton.Click += new System.EventHandler(this.button1_Click);
+			this.AddToQueueButton.Click += new System.EventHandler(this.AddToQueueButton_Click);
 			// 
 			// _cancelButton
 			// 
@@ -181,7 +181,7 @@ namespace TrainzDownloaderPro
 		/// Marks the dialog as accepted before closing, so callers reading CancelPressed after
 		/// ShowDialog see false.
 		/// </summary>
-		private void button1_Click(object sender, System.EventArgs e)
+		private void AddToQueueButton_Click(object sender, System.EventArgs e)
 		{
 			_cancelPressed = false;
 			Close();

@@ -466,28 +466,28 @@ namespace TrainzDownloaderPro
 				tempList.Add(o);
 			}
 
-			bool yesNoProceed;
+			bool keepInQueue;
 			DialogResult dr;
 			foreach (Asset a in tempList)
 			{
-				// yesNoProceed set to true means the user chose to keep the current download. In
-				// that case, the asset stays in the queue.
-				yesNoProceed = false;
+				// Set when the user chose to keep the current download, which then stays in the
+				// queue.
+				keepInQueue = false;
 				if (a==_currentDownloading)
 				{
 					dr = MessageBox.Show(this, Language.getInstance().GetLang(24), Language.getInstance().GetLang(20), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 					if (dr == DialogResult.Yes)
 					{
-						yesNoProceed = false;
+						keepInQueue = false;
 						CancelCurrentDownload();
 					}
 					else
 					{
-						yesNoProceed = true;
+						keepInQueue = true;
 					}				
 				}
 
-				if (!yesNoProceed)
+				if (!keepInQueue)
 				{
 					lock(_queue)
 					{
@@ -538,30 +538,30 @@ namespace TrainzDownloaderPro
 		}
 
 		/// <summary>
-		/// Assets whose FTP file name already appears in the queue are skipped. alreadyIn stays
-		/// true only when no match is found. The queue is saved after each addition.
+		/// Assets whose FTP file name already appears in the queue are skipped. The queue is saved
+		/// after each addition.
 		/// </summary>
 		public void AddAssets(System.Collections.ArrayList assets)
 		{
 			lock(_queue)
 			{
 				Asset anAsset;
-				bool alreadyIn;
+				bool notInQueue;
 
 				foreach (object da in assets)
 				{
 					anAsset = da is DependencyAsset ? ((DependencyAsset)da).Asset : (Asset)da;
-					alreadyIn = true;
+					notInQueue = true;
 
 					foreach(Asset q in _queue)
 						if(q.FTPLocation.FileName.Equals(anAsset.FTPLocation.FileName))
 						{
-							alreadyIn = false;
+							notInQueue = false;
 							break;
 						}
           
           
-					if(alreadyIn)
+					if(notInQueue)
 					{
 						_queue.Add(anAsset);
 						FileHelper.SaveQueue(_queue);
