@@ -554,30 +554,30 @@ namespace TrainzDownloaderPro
 		private void InitLanguage()
 		{
 			//get language instance
-     		Language take = Language.getInstance();
+     		Language lang = Language.getInstance();
 	
 			//set captions
-			this.cmdToggleDownloadQueue.Text = take.GetLang(4);
-			this.AddToQueueButton.Text = take.GetLang(9);
-			this.GetPackButton.Text = take.GetLang(10);
-			this.mnuAbout.Text = take.GetLang(3);
-			this.mnuOptions.Text = take.GetLang(0);
-			this.mnuSettings.Text = take.GetLang(1);
-			this.mnuHelp.Text = take.GetLang(2);
+			this.cmdToggleDownloadQueue.Text = lang.GetLang(4);
+			this.AddToQueueButton.Text = lang.GetLang(9);
+			this.GetPackButton.Text = lang.GetLang(10);
+			this.mnuAbout.Text = lang.GetLang(3);
+			this.mnuOptions.Text = lang.GetLang(0);
+			this.mnuSettings.Text = lang.GetLang(1);
+			this.mnuHelp.Text = lang.GetLang(2);
 
 			//settings
-			this.cmdSettings.ToolTipText = take.GetLang(1);
-			this.cmdHome.ToolTipText = take.GetLang(8);
-			this.cmdStop.ToolTipText = take.GetLang(7);
-			this.cmdForward.ToolTipText = take.GetLang(6);
-			this.cmdBack.ToolTipText = take.GetLang(5);
-			this.cmdToggleDownloadQueue.ToolTipText = take.GetLang(54);
-			this.cmdRefresh.ToolTipText = take.GetLang(101);
+			this.cmdSettings.ToolTipText = lang.GetLang(1);
+			this.cmdHome.ToolTipText = lang.GetLang(8);
+			this.cmdStop.ToolTipText = lang.GetLang(7);
+			this.cmdForward.ToolTipText = lang.GetLang(6);
+			this.cmdBack.ToolTipText = lang.GetLang(5);
+			this.cmdToggleDownloadQueue.ToolTipText = lang.GetLang(54);
+			this.cmdRefresh.ToolTipText = lang.GetLang(101);
 		
 			//tooltip
-			this.toolTips.SetToolTip(this._assetListBox, take.GetLang(94));
-			this.toolTips.SetToolTip(this.AddToQueueButton, take.GetLang(55));
-			this.toolTips.SetToolTip(this.GetPackButton, take.GetLang(56));
+			this.toolTips.SetToolTip(this._assetListBox, lang.GetLang(94));
+			this.toolTips.SetToolTip(this.AddToQueueButton, lang.GetLang(55));
+			this.toolTips.SetToolTip(this.GetPackButton, lang.GetLang(56));
 		}
 		
 		private void InitQueueControl()
@@ -624,11 +624,11 @@ namespace TrainzDownloaderPro
 		{
 			// Missing.Value stands in for the optional COM arguments of Navigate: flags, target
 			// frame, post data and headers.
-			object url2 = System.Reflection.Missing.Value;
-			object url3 = System.Reflection.Missing.Value;
-			object url4 = System.Reflection.Missing.Value;
-			object url5 = System.Reflection.Missing.Value;
-			this._browser.Navigate(url, ref url2, ref url3, ref url4, ref url5);
+			object flags = System.Reflection.Missing.Value;
+			object targetFrameName = System.Reflection.Missing.Value;
+			object postData = System.Reflection.Missing.Value;
+			object headers = System.Reflection.Missing.Value;
+			this._browser.Navigate(url, ref flags, ref targetFrameName, ref postData, ref headers);
 		}
 
 		public void SurfToDownloadStationHome()
@@ -1015,9 +1015,8 @@ namespace TrainzDownloaderPro
 
 		private void txtAddress_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			// Character 13 is the Enter key. Setting Handled keeps the text box from processing
-			// the key itself.
-			if(e.KeyChar.Equals((char)13))
+			// Setting Handled keeps the text box from processing the Enter key itself.
+			if(e.KeyChar.Equals((char)Keys.Return))
 			{
 				e.Handled = true;	
 				SurfTo(this.txtAddress.Text);
