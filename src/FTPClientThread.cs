@@ -37,7 +37,6 @@ namespace TrainzDownloaderPro
 			set
 			{
 				FTPLocation old = _ftpLocation;
-				FTPLocation arg = value;
 				
 				this._ftpLocation = value;
 			

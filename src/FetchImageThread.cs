@@ -44,13 +44,11 @@ namespace TrainzDownloaderPro
 				byte[] buffer = new byte[100000];
 				int nrOfBytes = buffer.Length;
 				int offset = 0;
-				int nrOfRead = 0;
 				// Reads at most 100000 leftover bytes into one buffer; anything beyond is left
 				// unread.
 				while (nrOfBytes > 0)
 				{
 					int read = s.Read(buffer, offset, nrOfBytes);
-					nrOfRead += nrOfBytes;
 					if (read == 0)
 						break;
 					offset += read;

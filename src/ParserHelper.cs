@@ -228,10 +228,8 @@ namespace TrainzDownloaderPro
 		/// <returns></returns>
 		public string GetAssetDescription(string html)
 		{
-			// This stripped copy is not used; the description is cut from the raw html.
-			string stripped = StripHTMLTags(html);
-			string result = "";
-			result = FindStringBetween(html, DESCRIPTION_BEGIN, DESCRIPTION_END, 0);
+			// The description is cut from the raw html.
+			string result = FindStringBetween(html, DESCRIPTION_BEGIN, DESCRIPTION_END, 0);
 			result = result.Replace("<BR>", System.Environment.NewLine);
 			result = result.Replace("<LI>", "\t");
 			result = result.Replace("</LI>", "");
@@ -307,7 +305,6 @@ namespace TrainzDownloaderPro
 			
 			// create ftp location with details from settings
 			FTPLocation location = new FTPLocation();
-			location.FileName = ftpLocation;
 			// Server, user and password come from settings, not from the page; only the file name
 			// is taken from the html.
 			location.Server = Settings.getInstance().FTPServer;
@@ -329,8 +326,7 @@ namespace TrainzDownloaderPro
 			string link = DOWNLOADSTATION_URL +"DLS_listassetpacks.php?AssetID="+packID;
 			HiddenBrowserForm hiddenForm = new HiddenBrowserForm(HiddenBrowserForm.Type.PACK_NUMBER);
 			hiddenForm.LabelText = Language.getInstance().GetLang(95);
-			HiddenBrowserForm.DocumentCompletedHandler eventHandlerHidden = new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_DocumentComplete);
-			hiddenForm.DocumentComplete+=eventHandlerHidden;
+			hiddenForm.DocumentComplete+=new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_DocumentComplete);
 			Console.WriteLine(link);
 			hiddenForm.SurfTo(link);
 			// ShowDialog blocks until the completion handler closes the form, which then starts
@@ -346,8 +342,7 @@ namespace TrainzDownloaderPro
 			string link = "http://www.auran.com/trainz/DLST_Search_Text.php?textsearchID=5&DependencyLevel=5&SearchCriteria="+result;
 			HiddenBrowserForm hiddenForm = new HiddenBrowserForm(HiddenBrowserForm.Type.PACK_CONTENTS);
 			hiddenForm.LabelText = Language.getInstance().GetLang(95);
-			HiddenBrowserForm.DocumentCompletedHandler eventHandlerHidden = new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_DocumentComplete);
-			hiddenForm.DocumentComplete+=eventHandlerHidden;
+			hiddenForm.DocumentComplete+=new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_DocumentComplete);
 			Console.WriteLine(link);
 			hiddenForm.SurfTo(link);
 			hiddenForm.ShowDialog();
@@ -371,8 +366,7 @@ namespace TrainzDownloaderPro
 
 			string link = "http://www.auran.com/trainz/DLST_Search_Text.php?textsearchID=1&DependencyLevel=5&SearchCriteria="+assetList;
 			HiddenBrowserForm f = new HiddenBrowserForm(HiddenBrowserForm.Type.DEPENDENCY_CHECK);
-			HiddenBrowserForm.DocumentCompletedHandler h = new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_DocumentComplete);
-			f.DocumentComplete+=h;
+			f.DocumentComplete+=new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_DocumentComplete);
 			f.LabelText = Language.getInstance().GetLang(95);
 			Console.WriteLine(link);
 			f.SurfTo(link);
@@ -548,8 +542,7 @@ namespace TrainzDownloaderPro
 		{
 			HiddenBrowserForm hiddenForm = new HiddenBrowserForm(HiddenBrowserForm.Type.ASSET);
 			hiddenForm.Asset = theAssetWithoutDetails;
-			HiddenBrowserForm.DocumentCompletedHandler eventHandlerHidden = new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_DocumentComplete);
-			hiddenForm.DocumentComplete+=eventHandlerHidden;
+			hiddenForm.DocumentComplete+=new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_DocumentComplete);
 			string message = Language.getInstance().GetLang(50);
 			string assetName = theAssetWithoutDetails.Name;
 			if(!assetName.Equals(""))
@@ -603,8 +596,7 @@ namespace TrainzDownloaderPro
 		{
 			HiddenBrowserForm hiddenForm = new HiddenBrowserForm(HiddenBrowserForm.Type.FTP_DETAILS);
 			hiddenForm.LabelText = Language.getInstance().GetLang(49);
-			HiddenBrowserForm.DocumentCompletedHandler eventHandlerHidden = new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_GetFTPDetailsComplete);
-			hiddenForm.DocumentComplete+=eventHandlerHidden;
+			hiddenForm.DocumentComplete+=new HiddenBrowserForm.DocumentCompletedHandler(HiddenForm_GetFTPDetailsComplete);
 			
 			// A fixed download page is loaded only to read the FTP login shown on it.
 			hiddenForm.SurfTo("http://www.auran.com/TRS2004/DLS_downloadasset.php?DownloadID=34959");

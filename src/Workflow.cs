@@ -53,8 +53,7 @@ namespace TrainzDownloaderPro
 		}
 
 		private void ListenToBrowser(BrowserForm browser) {
-			TrainzDownloaderPro.BrowserForm.AddAssetToDownloadQueueHandler addAssetToDownloadQueue = new TrainzDownloaderPro.BrowserForm.AddAssetToDownloadQueueHandler(AddAssetToDownloadQueue);
-			browser.AddAssetToDownloadQueue += addAssetToDownloadQueue;
+			browser.AddAssetToDownloadQueue += new TrainzDownloaderPro.BrowserForm.AddAssetToDownloadQueueHandler(AddAssetToDownloadQueue);
 		    browser.RenewFTPDetails += new TrainzDownloaderPro.BrowserForm.RenewFTPDetailsHandler(RenewFTPDetails);			
 		}
 
