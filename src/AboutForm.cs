@@ -192,9 +192,9 @@ namespace TrainzDownloaderPro
 			lblTranslated.Text = Language.getInstance().GetLang(72);	
 		
 			////Show version
-			String[] vars = System.Windows.Forms.Application.ProductVersion.Split('.');
-			if(vars.Length == 4){
-				lblVersion.Text = "Version: " + vars[0] + "." + vars[1] + " build " + vars[2] + "." + vars[3];
+			String[] versionParts = System.Windows.Forms.Application.ProductVersion.Split('.');
+			if(versionParts.Length == 4){
+				lblVersion.Text = "Version: " + versionParts[0] + "." + versionParts[1] + " build " + versionParts[2] + "." + versionParts[3];
 			}
 		}
 

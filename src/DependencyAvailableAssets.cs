@@ -45,11 +45,11 @@ namespace TrainzDownloaderPro
 		public bool IsInternalAsset(Asset theAsset)
 		{
 			bool exists = false;
-			string a = ParserHelper.GetFolderName(theAsset);
+			string folderName = ParserHelper.GetFolderName(theAsset);
 		
 			foreach(string str in _internalAssets)
 			{
-				if(str.Equals(a))
+				if(str.Equals(folderName))
 				{
 					exists = true;
 					break;
@@ -64,11 +64,11 @@ namespace TrainzDownloaderPro
 		public bool IsAvailableAsset(Asset theAsset)
 		{
 			bool exists = false;
-			string a = ParserHelper.GetFolderName(theAsset);
+			string folderName = ParserHelper.GetFolderName(theAsset);
 		
 			foreach(string str in _availableAssets)
 			{
-				if(str.Equals(a))
+				if(str.Equals(folderName))
 				{
 					exists = true;
 					break;
